@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A separate type, so the pool hands out arrows apart from plain Bullets.
+/// </summary>
+public class Arrow : Bullet
+{
+}
