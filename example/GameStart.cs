@@ -512,6 +512,12 @@ public static class GameStart
 		C<ScreenFade>("ScreenFade", root);
 		UltraxModeManager ultra = C<UltraxModeManager>("UltraxModeManager", root);
 		ultra.backgroundSprites = new List<SpriteRenderer> { sky.sky, sea };
+		ultra.gameSprites = new List<SpriteRenderer> { S("PipeSprite", ultra.gameObject) };
+		ultra.gameSprites[0].sharedMaterial = LevelScenes.PipeMaterial;
+		ultra.pickupSprites = new[] { S("CoinSprite", ultra.gameObject) };
+		ultra.pickupSprites[0].sharedMaterial = LevelScenes.CoinMaterial;
+		ultra.particleSprites = new[] { S("ParticleSprite", ultra.gameObject) };
+		ultra.tiplerSprite = tipler.GetComponent<TiplerUI>().body.GetComponent<SpriteRenderer>();
 		ultra.backgroundOverlayColor = new Color(1, 1, 1, 1);
 		ultra.particleColor = Color.white;
 		ultra.pickupColor = Color.white;
@@ -626,10 +632,7 @@ public static class GameStart
 		dialog.messageLabel = L("MessageLabel", dialog.panel);
 		dialog.iconRenderer = C<SpriteRenderer>("Icon", dialog.panel);
 
-		AchievementPopup popup = C<AchievementPopup>("AchievementPopup", o);
-		popup.panel = N("Panel", popup.gameObject);
-		popup.titleLabel = L("TitleLabel", popup.panel);
-		popup.descriptionLabel = L("DescriptionLabel", popup.panel);
+		C<AchievementPopup>("AchievementPopup", o);
 
 		CostumesScreen costumes = C<CostumesScreen>("CostumesScreen", o);
 		costumes.panel = N("Panel", costumes.gameObject);

@@ -32,6 +32,8 @@ public static class LevelScenes
 
 	const float Length = 50, Shelf = 2.5f, Gap = 8;
 	static GameObject pineapplePrefab;
+	// The materials all pipe and all coin sprites share (UltraxModeManager tints them through one sprite of each).
+	public static Material PipeMaterial, CoinMaterial;
 
 	static readonly Dictionary<string, Action<GameObject, float>> props = new Dictionary<string, Action<GameObject, float>>
 	{
@@ -57,6 +59,8 @@ public static class LevelScenes
 	public static void Register(GameObject pineapple)
 	{
 		pineapplePrefab = pineapple;
+		PipeMaterial = new Material("Pipe");
+		CoinMaterial = new Material("Coin");
 		for (int i = 0; i < Names.Length; i++)
 		{
 			int n = i;
@@ -121,6 +125,7 @@ public static class LevelScenes
 		pipe.AddComponent<BoxCollider2D>().size = new Vector2(to - from, 1);
 		NormalPipe np = pipe.AddComponent<NormalPipe>();
 		np.spriteRenderer = Sprite(pipe, "pipe", to - from, 1);
+		np.spriteRenderer.sharedMaterial = PipeMaterial;
 		np.normalSprite = np.spriteRenderer.sprite;
 		np.goldSprite = new Sprite("pipe_gold", to - from, 1);
 	}
@@ -164,7 +169,7 @@ public static class LevelScenes
 	{
 		GameObject go = N(type == CollectableType.normal ? "Coin" : "QuestionMark", s, x, y);
 		GameObject visual = N("visual", go, 0, 0);
-		Sprite(visual, go.name, 0.8f, 0.8f);
+		Sprite(visual, go.name, 0.8f, 0.8f).sharedMaterial = CoinMaterial;
 		GameObject dolla = N("DollaCollider", go, 0, 0);
 		dolla.AddComponent<DollaCollider>();
 		CircleCollider2D c = dolla.AddComponent<CircleCollider2D>();

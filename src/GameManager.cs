@@ -22,6 +22,7 @@ public class GameManager : MonoBehaviour
 	public int coinMultiplier = 1;
 
 	public int dollasCollected;
+	private int dollasBanked;
 	private float previousTimeFactor;
 	public float highscore;
 
@@ -283,7 +284,6 @@ public class GameManager : MonoBehaviour
 		}
 		bool tutorialEnabled = TutorialManager.instance.IsTutorialEnabled();
 		LevelGenerator.instance.ReturnAllSections();
-		InitTipler();
 		LevelGenerator.instance.GenerateInitialPieces(tutorialEnabled);
 
 		if (UISuperTiplerTap.instance != null)
@@ -303,6 +303,8 @@ public class GameManager : MonoBehaviour
 		{
 			SoundManager.instance.StopAllInPool(SoundManager.PoolType.Game);
 		}
+
+		InitTipler();
 
 		base.StopAllCoroutines();
 		CheckPurchases();
@@ -340,6 +342,7 @@ public class GameManager : MonoBehaviour
 		// logic only run in this state.
 		SetGameState(GameState.inGame);
 		dollasCollected = 0;
+		dollasBanked = 0;
 		gameStartTime = DateTime.UtcNow;
 		speedIncrementTimer = 0f;
 
@@ -563,7 +566,8 @@ public class GameManager : MonoBehaviour
 
 		if (UserManager.instance != null)
 		{
-			UserManager.instance.AddDollas(instance.dollasCollected);
+			UserManager.instance.AddDollas(instance.dollasCollected - dollasBanked);
+			dollasBanked = dollasCollected;
 
 			int bestCombo = PlayerPrefs.GetInt("bestCombo", 1);
 			bestCombo = Mathf.Max(bestCombo, ComboTracker.instance.maxMultiplier);
@@ -981,6 +985,7 @@ public class GameManager : MonoBehaviour
 
 				// global time-relative world singleton fx translate
 				TiplerUI.instance.pineapple.transform.Translate(delta);
+				misfortuneToken.transform.Translate(delta);
 				TranslateWorldParticles(TiplerUI.instance.splash, delta);
 				TranslateWorldParticles(tiplerController.waterSpray.GetComponent<ParticleSystem>(), delta);
 

@@ -3,56 +3,37 @@ using System.Text;
 
 public static class ParseCSV
 {
-	// First line is the header; quoted fields keep commas and line breaks, "" is a quote.
+	// First line is the header; fields are comma-separated, a quoted field keeps its commas.
 	public static List<Dictionary<string, object>> parse(string text)
 	{
 		List<List<string>> lines = new List<List<string>>();
-		List<string> fields = new List<string>();
-		StringBuilder field = new StringBuilder();
-		bool quoted = false;
-		text = (text ?? "").Replace("\r", "");
-		for (int i = 0; i <= text.Length; i++)
+		foreach (string line in (text ?? "").Replace("\r", "").Split('\n'))
 		{
-			char c = i < text.Length ? text[i] : '\n';
-			if (quoted)
+			if (line.Trim().Length == 0)
 			{
-				if (c == '"' && i + 1 < text.Length && text[i + 1] == '"')
+				continue;
+			}
+			List<string> fields = new List<string>();
+			StringBuilder field = new StringBuilder();
+			bool quoted = false;
+			foreach (char c in line)
+			{
+				if (c == '"')
 				{
-					field.Append('"');
-					i++;
+					quoted = !quoted;
 				}
-				else if (c == '"')
+				else if (c == ',' && !quoted)
 				{
-					quoted = false;
+					fields.Add(field.ToString());
+					field.Length = 0;
 				}
-				else if (i < text.Length)
+				else
 				{
 					field.Append(c);
 				}
 			}
-			else if (c == '"')
-			{
-				quoted = true;
-			}
-			else if (c == ',')
-			{
-				fields.Add(field.ToString());
-				field.Length = 0;
-			}
-			else if (c == '\n')
-			{
-				fields.Add(field.ToString());
-				field.Length = 0;
-				if (fields.Count > 1 || fields[0].Trim().Length > 0)
-				{
-					lines.Add(fields);
-				}
-				fields = new List<string>();
-			}
-			else
-			{
-				field.Append(c);
-			}
+			fields.Add(field.ToString());
+			lines.Add(fields);
 		}
 
 		List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();

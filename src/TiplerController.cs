@@ -47,7 +47,8 @@ public class TiplerController : MonoBehaviour
 	private float jumpTimer;
 	private int pipeMask;
 	private Vector2 pausedVelocity;
-	private Vector3 happyEndingTarget;
+	// The target as an offset from the player, so a world shift (which moves both) leaves it in step.
+	private Vector3 happyEndingOffset;
 	private Action onHappyEndingArrived;
 
 	void Awake()
@@ -317,7 +318,8 @@ public class TiplerController : MonoBehaviour
 	// Moves the player to target, calls onArrived there and holds it until EndHappyEnding.
 	public void StartHappyEnding(Vector3 target, Action onArrived)
 	{
-		happyEndingTarget = target;
+		happyEndingOffset = target - transform.position;
+		happyEndingOffset.z = 0f;
 		onHappyEndingArrived = onArrived;
 		inHappyEnding = true;
 		body.isKinematic = true;
@@ -338,15 +340,16 @@ public class TiplerController : MonoBehaviour
 			return;
 		}
 		Vector3 pos = transform.position;
-		Vector3 target = new Vector3(happyEndingTarget.x, happyEndingTarget.y, pos.z);
-		float distance = Vector3.Distance(pos, target);
+		float distance = happyEndingOffset.magnitude;
 		float step = happyEndingSpeed * Time.deltaTime;
 		if (distance > step)
 		{
-			transform.position = pos + (target - pos) * (step / distance);
+			Vector3 move = happyEndingOffset * (step / distance);
+			transform.position = pos + move;
+			happyEndingOffset -= move;
 			return;
 		}
-		transform.position = target;
+		transform.position = pos + happyEndingOffset;
 		body.isKinematic = false;
 		body.velocity = Vector2.zero;
 		Action arrived = onHappyEndingArrived;

@@ -1,8 +1,8 @@
 using System.Collections;
 using UnityEngine;
 
-// The player's looks: animator triggers and a passing tint or swollen head for each reaction, the body
-// and head sprites that deaths hide, the blood and splash particles, and the pineapple of the pineapple cutscene.
+// The player's looks: an animator trigger for each reaction, the body and head sprites that deaths hide,
+// the blood and splash particles, and the pineapple of the pineapple cutscene.
 public class TiplerUI : MonoBehaviour
 {
 	public static TiplerUI instance;
@@ -15,13 +15,7 @@ public class TiplerUI : MonoBehaviour
 	public ParticleSystem blood;
 	public Vector3 pineappleVelocity = new Vector3(-5f, 15f, 0f);
 	public float deathDuration = 0.5f;
-	public float reactionDuration = 1f;
-	public float swollenHeadScale = 1.5f;
 	public Vector3 buttOffset = new Vector3(-0.4f, -0.3f, 0f);
-	public Color burntColour = new Color(0.2f, 0.2f, 0.2f, 1f);
-	public Color acidColour = new Color(0.5f, 1f, 0.3f, 1f);
-	public Color shockColour = new Color(0.6f, 0.9f, 1f, 1f);
-	public Color painColour = new Color(1f, 0.5f, 0.5f, 1f);
 
 	void Awake()
 	{
@@ -51,8 +45,6 @@ public class TiplerUI : MonoBehaviour
 		{
 			blood.Stop();
 		}
-		StopCoroutine("WearOff");
-		Look(Color.white, Color.white, 1f);
 		if (animator != null)
 		{
 			animator.SetBool("HyperBoost", false);
@@ -101,42 +93,14 @@ public class TiplerUI : MonoBehaviour
 		yield return new WaitForSeconds(deathDuration);
 	}
 
-	// A reaction: its animator trigger and a look on the head (or the whole player) that wears off.
-	private void React(string trigger, Color tint, bool wholeBody, float headScale = 1f)
-	{
-		Trigger(trigger);
-		Look(tint, wholeBody ? tint : Color.white, headScale);
-		StopCoroutine("WearOff");
-		StartCoroutine("WearOff");
-	}
-
-	private IEnumerator WearOff()
-	{
-		yield return new WaitForSeconds(reactionDuration);
-		Look(Color.white, Color.white, 1f);
-	}
-
-	private void Look(Color headTint, Color bodyTint, float headScale)
-	{
-		if (head != null)
-		{
-			head.GetComponent<SpriteRenderer>().color = headTint;
-			head.transform.localScale = new Vector3(headScale, headScale, 1f);
-		}
-		if (body != null)
-		{
-			body.GetComponent<SpriteRenderer>().color = bodyTint;
-		}
-	}
-
 	public void BurnHead()
 	{
-		React("BurnHead", burntColour, false);
+		Trigger("BurnHead");
 	}
 
 	public void AcidShower()
 	{
-		React("AcidShower", acidColour, true);
+		Trigger("AcidShower");
 		if (splash != null)
 		{
 			splash.transform.position = transform.position;
@@ -146,7 +110,7 @@ public class TiplerUI : MonoBehaviour
 
 	public void Electrocute()
 	{
-		React("Electrocute", shockColour, true);
+		Trigger("Electrocute");
 	}
 
 	public void Syringe()
@@ -156,12 +120,12 @@ public class TiplerUI : MonoBehaviour
 
 	public void SyringedHead()
 	{
-		React("SyringedHead", Color.white, false, swollenHeadScale);
+		Trigger("SyringedHead");
 	}
 
 	public void NutSmack()
 	{
-		React("NutSmack", painColour, false);
+		Trigger("NutSmack");
 	}
 
 	// The pineapple shows stuck in the butt, then is thrown out into the world.

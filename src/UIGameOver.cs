@@ -9,23 +9,11 @@ public class UIGameOver : MonoBehaviour
 	public UILabel scoreLabel;
 	public UILabel highscoreLabel;
 	public UILabel dollasLabel;
-	public bool newHighscore;
 
 	void Awake()
 	{
 		instance = this;
 		panel.SetActive(false);
-		UserManager.AddOnScoreSubmittedHandler(OnScoreSubmitted);
-	}
-
-	void OnDestroy()
-	{
-		UserManager.RemoveOnScoreSubmittedHandler(OnScoreSubmitted);
-	}
-
-	void OnScoreSubmitted(int score, bool isHighscore)
-	{
-		newHighscore = isHighscore;
 	}
 
 	public void Show()

@@ -102,7 +102,9 @@ public class UserManager : MonoBehaviour {
 
   void Start() {
 	// Send the initial state of the hignscore upon start.
-    OnScoreSubmitted(Highscore, true);
+    if (OnScoreSubmitted != null) {
+      OnScoreSubmitted(Highscore, true);
+    }
   }
 
 	/// <summary>

@@ -146,19 +146,16 @@ public class PropsTests
 		var all = Object.FindObjectsOfType<MiniCutscene>();
 		MiniCutscene At() => all.FirstOrDefault(c => c.started && Vector2.Distance(P.transform.position, c.targetPosition.position) < 0.05f);
 		HashSet<MiniCutscene> held = new(), back = new();
-		var looks = new HashSet<(Color, float)>();
 		int steps = 0;
 		ComboEventMonitor.onHappyEnding += () => steps += At() != null ? 1 : 0;
 		Until(() =>
 		{
 			if (At() is MiniCutscene c) held.Add(c);
 			back.UnionWith(held.Where(h => X > h.targetPosition.position.x + 5));
-			looks.Add((Looks.head.GetComponent<SpriteRenderer>().color, Looks.head.transform.localScale.x));
 			return !P.IsAlive();
 		}, 40);
 		Assert.Equal((6, 6, 6), (held.Count, steps, back.Count));
-		Assert.All(new[] { "AcidShower", "Electrocute", "Syringe", "NutSmack", "PineappleInButt", "PineappleOut" }, t => Assert.True(Looks.animator.GetTrigger(t)));
-		Assert.Superset(new HashSet<(Color, float)> { (Looks.burntColour, 1), (Looks.acidColour, 1), (Looks.shockColour, 1), (Looks.painColour, 1), (Color.white, 1.5f) }, looks);
+		Assert.All(new[] { "AcidShower", "BurnHead", "Electrocute", "Syringe", "SyringedHead", "NutSmack", "PineappleInButt", "PineappleOut" }, t => Assert.True(Looks.animator.GetTrigger(t)));
 		Assert.Null(Looks.pineapple.transform.parent);
 	}
 

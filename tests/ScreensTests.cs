@@ -98,6 +98,8 @@ public class ScreensTests
 		Assert.Equal(Color.white, sky.GetColor("_OverlayCol"));
 
 		Do("send ViewMenu StartGameImmediately", "wait 0.1");
+		Assert.Equal(Color.black, Object.FindObjectOfType<NormalPipe>().spriteRenderer.sharedMaterial.GetColor("_OverlayCol"));
+		Assert.Equal(Color.white, Object.FindObjectOfType<Collectable>().visual.GetComponent<SpriteRenderer>().sharedMaterial.GetColor("_OverlayCol"));
 		Assert.Equal(85f, Game.currentSpeed, 1);
 		Assert.Equal(1.1f, Time.timeScale, 3);
 		Do("wait 1.5");
@@ -113,6 +115,11 @@ public class ScreensTests
 		Assert.Equal(0, PlayerPrefs.GetInt("ultrax"));
 		Assert.Equal(new Color(0, 0, 0, 0), sky.GetColor("_OverlayCol"));
 		Assert.Equal(0, UserManager.instance.Highscore);
+
+		// Each table's highscore is loaded again at the next start.
+		Begin(again: true);
+		Do("wait 2", "send UltraxModeManager ToggleUltraxMode");
+		Assert.Equal(score, UserManager.instance.Highscore);
 	}
 
 	// The revive offer after a death (job 9): taken, declined, and what it needs.
@@ -128,6 +135,7 @@ public class ScreensTests
 		Assert.True(ViewGameScreen.instance.revivePanel.activeInHierarchy);
 		Assert.Equal("250", ViewGameScreen.instance.reviveCostLabel.text);
 		int dollas = UserManager.instance.Dollas;
+		Assert.True(Game.dollasCollected > 0 && dollas == 300 + Game.dollasCollected);
 
 		Do("send ViewGameScreen AcceptRevive", "wait 1");
 		Assert.Equal(dollas - 250, UserManager.instance.Dollas);
@@ -145,6 +153,9 @@ public class ScreensTests
 		Assert.Equal(score.ToString(), UIGameOver.instance.scoreLabel.text);
 		Assert.Equal(score, PlayerPrefs.GetInt(Const.highscore));
 		Assert.Equal(0, PlayerPrefs.GetInt(Const.ultrahighscore));
+		// The money before the revive is banked once: saved is what was left after paying plus the run's money since.
+		Assert.Equal(300 - 250 + Game.dollasCollected, UserManager.instance.Dollas);
+		Assert.Equal(Game.dollasCollected.ToString(), UIGameOver.instance.dollasLabel.text);
 	}
 
 	[Fact]
@@ -155,8 +166,8 @@ public class ScreensTests
 		Do("send ViewMenu StartGameImmediately", "wait 2.5");
 		Die("wait 3");
 		Assert.False(ViewGameScreen.instance.revivePanel.activeSelf);
-		Assert.True(UIGameOver.instance.panel.activeSelf && UIGameOver.instance.newHighscore);
 		int best = UserManager.instance.Highscore;
+		Assert.True(UIGameOver.instance.panel.activeSelf && best > 0);
 
 		UserManager.AddInventoryItem(InventoryItem.Item.ContinueOption, 1);
 		Do("send UIGameOver Restart", "wait 0.2");
@@ -173,7 +184,8 @@ public class ScreensTests
 		Assert.Equal(GameState.inGame, Game.gameState);
 		Die("wait 3");
 		Assert.False(ViewGameScreen.instance.revivePanel.activeSelf);
-		Assert.True(UIGameOver.instance.panel.activeSelf && !UIGameOver.instance.newHighscore);
+		Assert.True(UIGameOver.instance.panel.activeSelf);
+		Assert.Equal(best, UserManager.instance.Highscore);
 		Assert.Equal(best, PlayerPrefs.GetInt(Const.highscore));
 	}
 }

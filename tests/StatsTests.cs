@@ -58,12 +58,12 @@ public class StatsTests
 	public void AchievementIsShownReportedAndEarnedOnceUntilResetAllProgress()
 	{
 		Start();
-		AchievementPopup popup = SocialManager.popupUI;
+		DialogManager popup = DialogManager.instance;
 		Assert.False(popup.panel.activeSelf);
 		Run(1f);
 		Assert.True(popup.panel.activeSelf);
 		Assert.Equal("First Run", popup.titleLabel.text);
-		Assert.Equal("You started a game", popup.descriptionLabel.text);
+		Assert.Equal("You started a game", popup.messageLabel.text);
 		Assert.Single(Social.progressReports, r => r.Key == "gp.firstrun");
 		Do("wait 2.5");
 		Assert.False(popup.panel.activeSelf);
@@ -77,13 +77,13 @@ public class StatsTests
 		Start(true);
 		Assert.Equal(0f, V("Lifetime.Coins"));
 		Do("send ViewMenu StartGameImmediately", "wait 0.5");
-		Assert.Equal("First Run", SocialManager.popupUI.titleLabel.text);
+		Assert.Equal("First Run", DialogManager.instance.titleLabel.text);
 		Assert.Single(Social.progressReports, r => r.Key == "gp.firstrun");
 
 		Start(true);
 		Do("send ViewMenu StartGameImmediately", "wait 1");
 		Assert.True(SocialManager.instance.achievements.Single(a => a.id == "FirstRun").isEarned);
-		Assert.False(SocialManager.popupUI.panel.activeSelf);
+		Assert.False(DialogManager.instance.panel.activeSelf);
 		Assert.Empty(Social.progressReports);
 	}
 
@@ -91,7 +91,7 @@ public class StatsTests
 	public void AchievementNeedsAllItsStatsAndPopupsQueue()
 	{
 		Start();
-		AchievementPopup popup = SocialManager.popupUI;
+		DialogManager popup = DialogManager.instance;
 		StatsManager.UpdateStat("SmashWoodenPipe", 1);
 		StatsManager.UpdateStat("MaxCombo", 9);
 		Assert.False(popup.panel.activeSelf);

@@ -45,7 +45,7 @@ namespace UnityEngine
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
 
-        internal void SetParent(Transform value, bool worldPositionStays)
+        public void SetParent(Transform value, bool worldPositionStays)
         {
             if (value == parentT) return;
             for (Transform t = value; t != null; t = t.parentT) if (t == this) return;
