@@ -13,6 +13,7 @@ public static class GameStart
 	static Animator pinballAnimator;
 	static GameObject menuScene;
 	static Sprite[] tiplerSprites;
+	static DistributeOnPolygon polygonTool;
 
 	public static void Build()
 	{
@@ -24,6 +25,8 @@ public static class GameStart
 		// MainScene first: the wheel sets its instance in Start, which GameManager.Start reads.
 		main.SetActive(true);
 		game.SetActive(true);
+		// Awake clears the polygon's nodes; in the editor the designer's handles fill them.
+		polygonTool.polygonNodes.AddRange(new[] { new Vector3(0, 0), new Vector3(8, 0), new Vector3(0, 8) });
 	}
 
 	// A new play session starts with the game's statics as loaded (Unity reloads the domain).
@@ -535,7 +538,30 @@ public static class GameStart
 		bg.y = -4f;
 
 		Overlays(root);
+		EditorTools(root);
 		return root;
+	}
+
+	// The level-design tools as a designer's scene holds them; the editor's Distribute is a message here.
+	static void EditorTools(GameObject root)
+	{
+		GameObject coin = EngineHost.CreatePrefab("Coin");
+		DistributeOnPath path = C<DistributeOnPath>("DistributeOnPath", root);
+		path.prefab = coin;
+		path.gap = 2.5f;
+		path.pathRoot = N("PathRoot", path.gameObject).transform;
+		path.path = new List<Transform>
+		{
+			N("Node0", path.pathRoot.gameObject).transform, N("Node1", path.pathRoot.gameObject, 6, 0).transform,
+			N("Node2", path.pathRoot.gameObject, 6, 4).transform,
+		};
+		path.nodesRoot = N("Nodes", path.gameObject).transform;
+		N("Old", path.nodesRoot.gameObject);
+
+		polygonTool = C<DistributeOnPolygon>("DistributeOnPolygon", root, 10, 0);
+		polygonTool.prefab = coin;
+		polygonTool.gap = new Vector2(2, 2);
+		polygonTool.nodesRoot = N("Nodes", polygonTool.gameObject).transform;
 	}
 
 	static ComboUI Hud(GameObject hud)

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -132,44 +133,24 @@ public class VisualsTests
 		Assert.False(tap.root.activeSelf);
 	}
 
-	static Transform Node(string name, Transform parent, float x = 0, float y = 0)
-	{
-		Transform t = new GameObject(name).transform;
-		t.parent = parent;
-		t.localPosition = new Vector3(x, y, 0);
-		return t;
-	}
-
-	// Job 21: the editor tools.
+	// Job 21: the editor tools in the start's scene, run by the editor's message.
 	[Fact]
 	public void EditorToolsDistributeCopies()
 	{
 		Begin();
-		Do("wait 0.1");
-		GameObject prefab = EngineHost.CreatePrefab("Coin");
-		DistributeOnPath path = new GameObject("Path").AddComponent<DistributeOnPath>();
-		path.prefab = prefab;
-		path.gap = 2.5f;
-		path.pathRoot = Node("PathRoot", path.transform);
-		path.nodesRoot = Node("Nodes", path.transform);
-		Node("Old", path.nodesRoot);
-		Node("a", path.pathRoot);
-		Node("b", path.pathRoot, 6);
-		Node("c", path.pathRoot, 6, 4);
-		path.path = path.pathRoot.Cast<Transform>().ToList();
-		path.StartCoroutine(path.Distribute());
-
-		DistributeOnPolygon poly = new GameObject("Polygon").AddComponent<DistributeOnPolygon>();
-		poly.prefab = prefab;
-		poly.gap = new Vector2(2, 2);
-		poly.nodesRoot = Node("Nodes", poly.transform, 10);
-		poly.polygonNodes.AddRange(new[] { new Vector3(0, 0), new Vector3(8, 0), new Vector3(0, 8) });
-		poly.StartCoroutine(poly.Distribute());
-		Do("wait 0.1");
-
-		Assert.Equal(new[] { "0 0", "2.5 0", "5 0", "6 1.5" }, path.nodesRoot.Cast<Transform>().Select(t => t.position.x + " " + t.position.y));
+		Transform path = GameObject.Find("DistributeOnPath/Nodes").transform, poly = GameObject.Find("DistributeOnPolygon/Nodes").transform;
+		string[] onPath = { "0 0 0", "1 2.5 0", "2 5 0", "3 6 1.5" };
+		Do("send DistributeOnPath Distribute", "send DistributeOnPolygon Distribute", "wait 0.1");
+		Assert.Equal(onPath, path.Cast<Transform>().Select(t => t.name + " " + t.position.x + " " + t.position.y));
 		Assert.Equal(new[] { "2 0", "4 0", "6 0", "2 2", "4 2", "6 2", "2 4", "4 4", "2 6" },
-			poly.nodesRoot.Cast<Transform>().Select(t => t.localPosition.x + " " + t.localPosition.y));
-		Assert.Equal(12f, poly.nodesRoot.GetChild(0).position.x);
+			poly.Cast<Transform>().Select(t => t.localPosition.x + " " + t.localPosition.y));
+		Assert.Equal("8", poly.GetChild(8).name);
+		Assert.Equal(12f, poly.GetChild(0).position.x);
+
+		Do("send DistributeOnPath Distribute", "wait 0.1", "send DistributeOnPath/Nodes/3 X");
+		Assert.Equal(onPath, path.Cast<Transform>().Select(t => t.name + " " + t.position.x + " " + t.position.y));
+		StringWriter output = new StringWriter();
+		Commands.Execute("send DistributeOnPath/Nodes/4 X", output);
+		Assert.StartsWith("error: no active object", output.ToString());
 	}
 }
