@@ -1,19 +1,13 @@
 // Stand-in for the NGUI widgets the game uses: components holding their values (nothing is drawn).
 using UnityEngine;
 
-public class UIRect : MonoBehaviour
-{
-    float mAlpha = 1f;
-    public virtual float alpha { get => mAlpha; set => mAlpha = value; }
-}
-
-public class UIWidget : UIRect
+public class UIWidget : MonoBehaviour
 {
     Color mColor = Color.white;
     int mWidth = 100, mHeight = 100;
 
     public Color color { get => mColor; set => mColor = value; }
-    public override float alpha { get => mColor.a; set => mColor.a = value; }
+    public float alpha { get => mColor.a; set => mColor.a = value; }
     public int width { get => mWidth; set => mWidth = value < 2 ? 2 : value; }
     public int height { get => mHeight; set => mHeight = value < 2 ? 2 : value; }
     public void SetDirty() { }

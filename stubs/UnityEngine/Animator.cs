@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: parameters and the played state only, no clips; the host
+// Stand-in for UnityEngine.Animator: parameters only, no clips; the host
 // registers animation events (a parameter set / a state played -> a message after a delay).
 using System.Collections.Generic;
 
@@ -12,7 +12,6 @@ namespace UnityEngine
         public AnimatorUpdateMode updateMode;
         [System.NonSerialized] readonly HashSet<string> bools = new HashSet<string>(), triggers = new HashSet<string>();
         List<Event> events = new List<Event>();
-        [System.NonSerialized] internal string currentState = "";
 
         class Event { public string parameter, message; public float delay; public object arg; public bool value; }
 
@@ -44,7 +43,6 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
-            currentState = stateName;
             Raise(stateName, true);
         }
 

@@ -73,8 +73,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public float distance { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -229,16 +227,16 @@ namespace UnityEngine
             foreach (Shape s in Shapes())
             {
                 if (s.c.isTrigger || (layerMask & (1 << s.c.gameObject.layer)) == 0) continue;
-                if (!Ray(s, origin, d, out float t, out Vector2 n) || t > bestT || (best.collider != null && t == bestT)) continue;
+                if (!Ray(s, origin, d, out float t) || t > bestT || (best.collider != null && t == bestT)) continue;
                 bestT = t;
-                best = new RaycastHit2D { collider = s.c, point = origin + d * t, normal = n, distance = t };
+                best = new RaycastHit2D { collider = s.c, point = origin + d * t };
             }
             return best;
         }
 
-        static bool Ray(Shape s, Vector2 o, Vector2 d, out float t, out Vector2 n)
+        static bool Ray(Shape s, Vector2 o, Vector2 d, out float t)
         {
-            t = 0; n = -d;
+            t = 0;
             if (!s.box)
             {
                 Vector2 m = o - s.center;
@@ -247,7 +245,6 @@ namespace UnityEngine
                 float b = Vector2.Dot(m, d), disc = b * b - c;
                 if (b > 0 || disc < 0) return false;
                 t = -b - (float)System.Math.Sqrt(disc);
-                n = (o + d * t - s.center) / s.r;
                 return true;
             }
             float tmax = float.PositiveInfinity;
@@ -258,7 +255,7 @@ namespace UnityEngine
                 if (System.Math.Abs(da) < 1e-8f) { if (oa < lo || oa > hi) return false; continue; }
                 float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > t) { t = t1; n = axis == 0 ? new Vector2(-System.Math.Sign(da), 0) : new Vector2(0, -System.Math.Sign(da)); }
+                if (t1 > t) t = t1;
                 tmax = System.Math.Min(tmax, t2);
                 if (t > tmax) return false;
             }
