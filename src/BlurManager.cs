@@ -34,6 +34,8 @@ public class BlurManager : MonoBehaviour
 	void Reset()
 	{
 		EnableBlur(false);
+		// Starts at the end of the fade, so no blur shows on load.
+		time = duration;
 	}
 
 	// Update is called once per frame

@@ -91,14 +91,21 @@ public class ButtInserter : MonoBehaviour, ILevelProp, IObstacle {
 		inserter1.Play("InserterBefore");
 		inserter2.Play("InserterBefore");
 		
-		float inserter1DistanceToTipler = Vector3.Distance(new Vector3(inserter1.transform.position.x, tipler.transform.position.y, tipler.transform.position.z), tipler.transform.position);
-		float inserter2DistanceToTipler = Vector3.Distance(new Vector3(inserter2.transform.position.x, tipler.transform.position.y, tipler.transform.position.z), tipler.transform.position);
+		// Signed, so an inserter the character has already passed is not scheduled again.
+		float inserter1DistanceToTipler = inserter1.transform.position.x - tipler.transform.position.x;
+		float inserter2DistanceToTipler = inserter2.transform.position.x - tipler.transform.position.x;
 		
 		float timer1 = inserter1DistanceToTipler / (GameManager.instance.currentSpeed * GameManager.instance.timeFactor);
 		float timer2 = inserter2DistanceToTipler / (GameManager.instance.currentSpeed * GameManager.instance.timeFactor);
 
-		Invoke("TriggerInserter1", timer1-0.25f);
-		Invoke("TriggerInserter2", timer2-0.25f);
+		if (timer1 > 0)
+		{
+			Invoke("TriggerInserter1", timer1-0.25f);
+		}
+		if (timer2 > 0)
+		{
+			Invoke("TriggerInserter2", timer2-0.25f);
+		}
 	}
 
 	public void Apply()

@@ -75,6 +75,7 @@ public class ChartboostAds : IAdNetwork {
 		else
 		{
 			CacheRewardAd();
+			callback(false);
 		}
 	}
 	
@@ -90,8 +91,7 @@ public class ChartboostAds : IAdNetwork {
 	
 	private void RewardVideoClosed(CBLocation location)
 	{
-		// A video closed without completing never invokes the callback, so it stays set until the
-		// next show replaces it.
+		// A video closed without completing reports false, so the caller always learns the outcome.
 		if(m_completedRewardVideo)
 		{
 			//send reward
@@ -102,6 +102,11 @@ public class ChartboostAds : IAdNetwork {
 			}
 
 			m_completedRewardVideo = false;
+		}
+		else if(m_adCompleteCallBack != null)
+		{
+			m_adCompleteCallBack(false);
+			m_adCompleteCallBack = null;
 		}
 	}
 }

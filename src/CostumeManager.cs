@@ -50,6 +50,11 @@ public class CostumeManager : MonoBehaviour
   {
   }
 
+  void OnDestroy()
+  {
+    GameManager.OnGameStart -= new GameManager.OnGameStartHandler(OnGameStart);
+  }
+
   private void UpdateCostume()
   {
     if (IsRandomCostume()) {

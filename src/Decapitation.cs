@@ -24,13 +24,15 @@ public class Decapitation : MonoBehaviour, ILevelProp
     {
         deathCollider.enabled = true;
         sound.Stop();
+        // Disabling does not stop coroutines, so a pending PlayWhenVisible is stopped by name.
+        StopCoroutine("PlayWhenVisible");
         this.enabled = false;
     }
 
     public void Activate()
     {
         deathCollider.enabled = true;
-        StartCoroutine(PlayWhenVisible());
+        StartCoroutine("PlayWhenVisible");
         this.enabled = true;
     }
 

@@ -23,11 +23,11 @@ public class FlameThrower : MonoBehaviour, ILevelProp, IObstacle
             anim.enabled = true;
         }
         // Animators start at once, but the looping sound waits until the prop is on screen.
-        StartCoroutine(PlayWhenVisible());
+        StartCoroutine("PlayWhenVisible");
     }
 
     /// <summary>
-    /// Reset does not stop the sound, so a loop started by PlayWhenVisible keeps playing.
+    /// Reset stops the sound and a pending PlayWhenVisible; the next Activate starts them again.
     /// </summary>
     public void Reset()
     {
@@ -35,6 +35,8 @@ public class FlameThrower : MonoBehaviour, ILevelProp, IObstacle
         {
             anim.enabled = false;
         }
+        StopCoroutine("PlayWhenVisible");
+        sound.Stop();
     }
 
     public void RecalculateTimeTillActivation()

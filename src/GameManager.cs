@@ -848,8 +848,8 @@ public class GameManager : MonoBehaviour
 			float oldTotalDistance = _totalDistance;
 
 			currentTimeScale = Mathf.Lerp(startTimeScale, maxTimeScale, gameSpeedProgress);
-			// Speed is recomputed from progress every frame, so direct changes made through
-			// SetCurrentSpeed only last until the next Update.
+			// Speed is recomputed from progress every frame; SetCurrentSpeed moves progress to
+			// match, so its changes last.
 			_currentSpeed = Mathf.Lerp(startSpeed, maxSpeed, gameSpeedProgress);
 			// Total distance is the shifted-away amount plus the current offset from the start
 			// point. After a world shift the player's x drops back near zero, so without the
@@ -1041,9 +1041,9 @@ public class GameManager : MonoBehaviour
 
 	private void OnKickback (float kickback)
 	{
-		// The check uses the effective speed, while the reduction is applied to the raw speed. A
-		// kickback of 4 takes 6 off, but the result never goes below startSpeed.
-		if (currentSpeed - kickback * 1.5f > startSpeed)
+		// The check and the reduction both use the raw speed. A kickback of 4 takes 6 off, but the
+		// result never goes below startSpeed.
+		if (_currentSpeed - kickback * 1.5f > startSpeed)
 		{
 			SetCurrentSpeed(_currentSpeed - kickback * 1.5f);
 		}
@@ -1086,6 +1086,7 @@ public class GameManager : MonoBehaviour
 	public void SetCurrentSpeed (float speed)
 	{
 		_currentSpeed = speed;
+		gameSpeedProgress = Mathf.Clamp01((speed - startSpeed) / (maxSpeed - startSpeed));
 		if (OnSpeedChange != null)
 		{
 			OnSpeedChange();

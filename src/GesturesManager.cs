@@ -127,24 +127,24 @@ public class GesturesManager : MonoBehaviour
 					isButtonADown = true;
 				}
 			}
-
-			//button A
-			if (isButtonADown)
-			{
-				if (!isButtonDown[BUTTON_A])
-				{
-					ButtonADown();
-				}
-
-				ButtonA();
-			}
-			else if (isButtonDown[BUTTON_A])
-			{
-				ButtonAUp();
-			}
-
-			isButtonDown[BUTTON_A] = isButtonADown;
 		}
+
+		//button A
+		if (isButtonADown)
+		{
+			if (!isButtonDown[BUTTON_A])
+			{
+				ButtonADown();
+			}
+
+			ButtonA();
+		}
+		else if (isButtonDown[BUTTON_A])
+		{
+			ButtonAUp();
+		}
+
+		isButtonDown[BUTTON_A] = isButtonADown;
 
 		//button B
 		if (isButtonBDown)

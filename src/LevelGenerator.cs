@@ -236,7 +236,7 @@ public class LevelGenerator : MonoBehaviour
 
             dislikes.Add(SectionAttribute.hyperBoost);
             
-            if (!GameManager.instance.CanDoubleJump())
+            if (GameManager.instance != null && !GameManager.instance.CanDoubleJump())
             {
                 dislikes.Add(SectionAttribute.needsDoubleJump);
             }

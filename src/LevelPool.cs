@@ -246,7 +246,8 @@ public class LevelPool: MonoBehaviour
 
         List<LevelSection> suitablePieces = new List<LevelSection>();
 
-        if (preference.Count == 0 && dislike.Count == 0)
+        // An empty pool falls through to the null return below.
+        if (pool.Count > 0 && preference.Count == 0 && dislike.Count == 0)
         {
             // Default, return a random section
             LevelSection section = pool[Random.Range(0, pool.Count)];

@@ -75,6 +75,11 @@ public class PainTracker : MonoBehaviour
 			// Ease is frame-rate dependent: with the factor 6, a 1/60 s frame moves only a small
 			// step of the remaining gap.
 			float painAmount2 = Mathf.SmoothStep(this.painAmount, this.targetPainAmount, Time.deltaTime * 6f);
+			// Rounding stalls the ease just short of the target, so it snaps there once it stops moving.
+			if (painAmount2 == this.painAmount)
+			{
+				painAmount2 = this.targetPainAmount;
+			}
 			this.setPainAmount(painAmount2);
 		}
 		if (painAmount < this.maxPain && this.painAmount >= this.maxPain && this.onPainMax != null)

@@ -46,13 +46,15 @@ public class Saw : MonoBehaviour, ILevelProp
     {
         sawCollider.enabled = true;
         sound.Stop();
+        // Disabling does not stop coroutines, so a pending PlayWhenVisible is stopped by name.
+        StopCoroutine("PlayWhenVisible");
         this.enabled = false;
     }
 
     public void Activate()
     {
         sawCollider.enabled = true;
-        StartCoroutine(PlayWhenVisible());
+        StartCoroutine("PlayWhenVisible");
         this.enabled = true;
     }
 

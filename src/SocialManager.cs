@@ -247,8 +247,13 @@ public class SocialManager : MonoBehaviour
 			leaderboard.title = (string)leadboardData["title"];
 
 			string statId = (string)leadboardData["statId"];
-			// A missing stat id leaves stat null, which the debug line below dereferences.
+			// A missing stat id drops the leaderboard, as LoadAchievements drops an achievement.
 			Stat stat = StatsManager.instance.GetStatById(statId);
+			if (stat == null)
+			{
+				DebugOnly.LogError("Leaderboard '" + leaderboard.id + "' unable to find required statistic '" + statId + "'");
+				continue;
+			}
 			leaderboard.stat = stat;
 
 			leaderboards.Add (leaderboard);
@@ -287,7 +292,11 @@ public class SocialManager : MonoBehaviour
 					DebugOnly.LogError("Achievement '" + achievement.id + "' unable to find required statistic '" + statIdStrings[i] + "'");
 					allStatsFound = false;
 					// Stops at the first missing stat; handlers already attached for earlier stats
-					// stay attached though the achievement is dropped.
+					// are removed, as the achievement is dropped.
+					for (int j = 0; j < i; j++)
+					{
+						achievement.stats[j].OnChanged -= new Stat.OnChangedHandler(achievement.OnStatChanged);
+					}
 					break;
 				} 
 				else 
@@ -305,8 +314,8 @@ public class SocialManager : MonoBehaviour
 			float[] targetValues = new float[targetValueStrings.Length];
 			for (int i = 0; i < targetValueStrings.Length; i++) 
 			{
-				// Parsed with the current culture, so decimal separators follow the device locale.
-				targetValues[i] = float.Parse(targetValueStrings[i]);
+				// Parsed with the invariant culture, so a dot is the decimal separator on every device.
+				targetValues[i] = float.Parse(targetValueStrings[i], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			achievement.targetValues = targetValues;
@@ -314,6 +323,10 @@ public class SocialManager : MonoBehaviour
 			if (achievement.stats.Length != achievement.targetValues.Length) 
 			{
 				DebugOnly.LogError("Achievement '" + achievement.id + "' number of target values(" + achievement.targetValues.Length + ") != number of target statistic ids (" + achievement.stats.Length + ")");
+				foreach (Stat stat in achievement.stats)
+				{
+					stat.OnChanged -= new Stat.OnChangedHandler(achievement.OnStatChanged);
+				}
 			} 
 			else 
 			{

@@ -414,8 +414,8 @@ public class SoundManager : MonoBehaviour {
         pausedSounds = new List<Sound>();
 
         List<Sound> soundToBePaused = new List<Sound>();
-        // The pool and library lists overlap, so one sound may appear twice; a second Pause on an
-        // already-paused sound finds it not playing.
+        // The pool's instances and library lists overlap, so one sound may appear twice; a second
+        // Pause on an already-paused sound finds it not playing.
         if (pools[(int)_poolType].GetSounds(_sound, out soundToBePaused))
         {
             foreach (Sound sound in soundToBePaused)

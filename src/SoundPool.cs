@@ -73,7 +73,8 @@ public class SoundPool : MonoBehaviour {
         _sounds = null;
         List<Sound> sounds = new List<Sound>();
 
-        foreach(Sound s in pool)
+        // Every instance under the pool, taken ones included, not only the free list.
+        foreach(Sound s in GetComponentsInChildren<Sound>())
         {
             if(s.soundType == _type)
                 sounds.Add(s);
@@ -98,7 +99,7 @@ public class SoundPool : MonoBehaviour {
         _sounds = null;
         List<Sound> sounds = new List<Sound>();
 
-        foreach (Sound s in pool)
+        foreach (Sound s in GetComponentsInChildren<Sound>())
         {
             foreach (SoundType type in _types)
             {
@@ -126,7 +127,7 @@ public class SoundPool : MonoBehaviour {
 
     public void ChangePoolPitch(float pitch = 1.0f)
     {
-        foreach (Sound s in pool)
+        foreach (Sound s in GetComponentsInChildren<Sound>())
         {
             s.ChancePitch(pitch);
         }
@@ -138,7 +139,9 @@ public class SoundPool : MonoBehaviour {
     }
     
     public void ReturnSound(Sound _sound) {
-        pool.Add(_sound);
+        // A sound already returned by a stop is not added again when its timed return comes.
+        if (!pool.Contains(_sound))
+            pool.Add(_sound);
     }
 
     public void StopAndReturnAll()
@@ -174,8 +177,8 @@ public class SoundPool : MonoBehaviour {
     {
         List<Sound> stopped = new List<Sound>();
 
-        // Only sounds already in the free list are stopped, so taken sounds keep playing.
-        foreach (Sound s in pool)
+        // Every playing instance is stopped, taken ones included, and returned once.
+        foreach (Sound s in GetComponentsInChildren<Sound>())
         {
             if(s.soundType == _sound && s.GetComponent<AudioSource>().isPlaying)
             {
@@ -184,7 +187,7 @@ public class SoundPool : MonoBehaviour {
             }
         }
 
-        pool.AddRange(stopped);
+        stopped.ForEach(ReturnSound);
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ public class StopTiplerFallingThroughThingsLikeAJerk : MonoBehaviour
 		// means ground lies in the path.
 		Vector2 lastPosition = rigidbody.position - (velocity * Time.deltaTime * 1);
 		
-		float rayLength = collider.radius + (Time.deltaTime * 1);
+		float rayLength = collider.radius + (speed * Time.deltaTime * 1);
 		bool didHit = false;
 		
 		RaycastHit2D hit = Physics2D.Raycast(lastPosition, velocity.normalized, rayLength, mask);
@@ -80,14 +80,18 @@ public class StopTiplerFallingThroughThingsLikeAJerk : MonoBehaviour
 			lastPosition.y += 5;
 
 			hit = Physics2D.Raycast (lastPosition, -Vector2.up, 10, mask);
-			Vector2 newPosition = hit.point;
-			// Sits the circle just over the surface; the 1.001 factor keeps it from touching and
-			// re-colliding.
-			newPosition.y += collider.radius * 1.001f;
+			// With no ground below, the body is left where it is.
+			if (hit.collider)
+			{
+				Vector2 newPosition = hit.point;
+				// Sits the circle just over the surface; the 1.001 factor keeps it from touching and
+				// re-colliding.
+				newPosition.y += collider.radius * 1.001f;
 
-			rigidbody.position = newPosition;
+				rigidbody.position = newPosition;
 
-			DebugOnly.Log ("SAVED TIPLER " + rigidbody.position + " -> " + newPosition);
+				DebugOnly.Log ("SAVED TIPLER " + rigidbody.position + " -> " + newPosition);
+			}
 		}
 	}
 }

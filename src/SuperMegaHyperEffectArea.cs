@@ -29,8 +29,8 @@ public class SuperMegaHyperEffectArea : MonoBehaviour
 				this.progress = 1f - this.progress;
 			}
 			SuperMegaHyperBoostManager.instance.SetEffectAmount(this.progress);
-			// Tracking stops once full effect is reached, leaving the final value in place.
-			if (this.progress == 1f)
+			// Tracking stops once the target has crossed the area, leaving the final value in place.
+			if (this.progress == (this.isIntro ? 1f : 0f))
 			{
 				this.target = null;
 			}

@@ -24,6 +24,8 @@ public class UIReward : MonoBehaviour
     {
         rewardLabel.text = string.Format("[ffea00]{0} \n[-]\n[41c61c]{1}[-]                    \n", reward, credits.ToString());
         iTween.MoveTo(this.gameObject, iTween.Hash("y", shownPosition, "time", 0.5f, "islocal", true));
+        // A reward shown again restarts the wait instead of keeping the earlier one's.
+        CancelInvoke("HideReward");
         Invoke("HideReward", duration);
         
         if (SoundManager.instance != null)

@@ -116,7 +116,7 @@ public class ViewMenu : View
 		// finished.
 		yield return new WaitForSeconds(0.65f);
 		
-		if(menuToolTip.transform.localPosition != menuToolTipEnd || socialToolTip.transform.localPosition == socialToolTipEnd)
+		if(menuToolTip.transform.localPosition != menuToolTipEnd || socialToolTip.transform.localPosition != socialToolTipEnd)
 		{
 			menuToolTip.transform.localPosition = menuToolTipEnd;
 			socialToolTip.transform.localPosition = socialToolTipEnd;
@@ -323,8 +323,8 @@ public class ViewMenu : View
 	}
 
 	/// <summary>
-	/// Only a shop opened from the menu re-toggles the menu; from the front or game-over screens it
-	/// is left as is.
+	/// Only a shop opened from the menu re-toggles the menu; from the front screen the wheel button
+	/// comes back, and from game-over the menu is left as is.
 	/// </summary>
 	public void CloseShop()
 	{
@@ -334,6 +334,11 @@ public class ViewMenu : View
 		if(lastScreen == "menu")
 		{
 			ExpandMenu();
+		}
+		else if(lastScreen == "front")
+		{
+			// Brings back the wheel button hidden by OpenShopFromFrontScreen.
+			ShowWheelOfFortuneButton();
 		}
 
 		iTween.ValueTo(openMenuTab.gameObject, iTween.Hash("time", 0.5f, "from", 0f, "to", 1f, "onupdate", "ChangeTabAlpha", "onupdatetarget", this.gameObject));

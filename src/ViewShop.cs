@@ -85,6 +85,7 @@ public class ViewShop : View
 		{
 			DebugOnly.Log("can buy");
 			dollas -= (int) currentProduct;
+			dollaLabel.text = dollas.ToString();
 		}
 		else
 		{

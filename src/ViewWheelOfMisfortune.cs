@@ -81,9 +81,8 @@ public class ViewWheelOfMisfortune : View
 		}
 
 		int numOfSections = spinnyWheel.sections.Length;
-		// With no available items this would draw from an empty list; Random.Range(0, 0) returns
-		// 0.
-		while (availableItems.Count < numOfSections) {
+		// With no available items nothing is drawn, so the sections are left empty below.
+		while (availableItems.Count > 0 && availableItems.Count < numOfSections) {
 			int randIdx = UnityEngine.Random.Range(0, availableItems.Count);
 			availableItems.Add(availableItems[randIdx]);
 		}

@@ -9,12 +9,24 @@ public class BootTests
 	[Fact]
 	public void BootLoadsTheSectionsThenShowsTheMenuWithMusicPinballAndSignIn()
 	{
-		Begin();
-		EngineHost.Step();
-		Assert.Equal(ViewController.instance.viewLoading, ViewController.instance.currentView);
-		Assert.False(LevelPool.instance.isReady);
+		TextWriter stdout = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			Begin();
+			EngineHost.Step();
+			Assert.Equal(ViewController.instance.viewLoading, ViewController.instance.currentView);
+			Assert.False(LevelPool.instance.isReady);
 
-		Do("wait 3");
+			Do("wait 3");
+		}
+		finally
+		{
+			System.Console.SetOut(stdout);
+		}
+		// No script throws on the way, e.g. firing an event nothing has subscribed to yet.
+		Assert.DoesNotContain("Exception", log.ToString());
 		Assert.True(LevelPool.instance.isReady);
 		Assert.Equal(ViewController.instance.viewMenu, ViewController.instance.currentView);
 		Assert.True(GameManager.instance.pinballMachine.GetBool("Show"));

@@ -96,15 +96,39 @@ public class PropsTests
 		var kicks = new List<float>();
 		Run("FlameThrower ButtInserter Glass Waterfall");
 		TiplerController.OnKickback += kicks.Add;
+		// A kick's slowdown lasts past the next frame.
+		var slowed = new List<(float kicked, float next)>();
+		TiplerController.OnKickback += k => slowed.Add((GameManager.instance._currentSpeed, -1));
+		// Each inserter inserts only ahead of the player, not again once passed.
+		var inserts = new List<float>();
+		foreach (ButtInserter b in Object.FindObjectsOfType<ButtInserter>())
+			foreach (Animator a in new[] { b.inserter1, b.inserter2 })
+			{
+				a.gameObject.AddComponent<InsertSpy>().inserts = inserts;
+				a.AddEvent("Insert", 0, "Inserted");
+			}
 		bool broken = false, plays = false;
 		Until(() =>
 		{
+			if (slowed.Count > 0 && slowed[^1].next < 0) slowed[^1] = (slowed[^1].kicked, GameManager.instance._currentSpeed);
 			broken |= Next<GlassPipe>() is GlassPipe g && g.isBroken;
 			plays |= Next<WatterFalling>() is WatterFalling w && w.GetComponent<ParticleSystem>().isPlaying;
 			return !P.IsAlive();
 		}, 15);
 		Assert.Equal(new[] { 3f, 4f }, kicks.Distinct().OrderBy(k => k));
 		Assert.True(broken && plays && Looks.animator.GetTrigger("BurnHead"));
+		Assert.All(slowed, s => Assert.Equal(s.kicked, s.next, 2));
+		Assert.NotEmpty(inserts);
+		Assert.All(inserts, dx => Assert.True(dx < 0.5f));
+		// Flames handed back to the pool are silent.
+		Assert.All(Object.FindObjectsOfType<FlameThrower>().Where(f => !f.GetComponentInParent<LevelSection>().enabled), f => Assert.False(f.sound.isPlaying));
+	}
+
+	// Records where the player is, from the inserter, each time an inserter inserts.
+	class InsertSpy : MonoBehaviour
+	{
+		public List<float> inserts;
+		void Inserted() => inserts.Add(P.transform.position.x - transform.position.x);
 	}
 
 	// Jumps from 10 before the shelf ahead to land on it softly, or pushing down from high.
@@ -175,7 +199,19 @@ public class PropsTests
 		Do("wait 0.8");
 		Assert.Equal((State.Main, smhb.timeFactor), (smhb.state, gm.timeFactor));
 		Assert.True(LevelGenerator.instance.sections[0].ContainsAttribute(hyperBoost_Intro) && smhb.background.enabled && smhb.background.flashColours && Looks.animator.GetBool("HyperBoost"));
-		Until(() => smhb.state == State.Outro);
+		// The effect fills across the intro's area and fades out across the outro's, entered at its left
+		// edge (frames run fast as the player comes to it).
+		bool full = false, fading = false;
+		Until(() =>
+		{
+			var area = Next<SuperMegaHyperEffectArea>();
+			EngineHost.frameTime = area != null && !area.isIntro && area.GetComponent<Collider2D>().bounds.min.x - X < 3 ? 1 / 2000f : 1 / 60f;
+			full |= smhb.GetEffectAmount() == 1;
+			fading |= full && smhb.GetEffectAmount() < 1 && smhb.state == State.Main;
+			return smhb.state == State.Outro;
+		});
+		EngineHost.frameTime = 1 / 60f;
+		Assert.True(fading);
 		Until(() => smhb.state == State.Idle);
 		Assert.Equal((speed, 1f), (gm._currentSpeed, gm.timeFactor));
 		Assert.True(P.IsAlive() && !smhb.background.enabled && !Looks.animator.GetBool("HyperBoost"));

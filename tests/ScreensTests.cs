@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Fresh;
@@ -83,6 +85,35 @@ public class ScreensTests
 		Do("send SoundManager EnableSFX true");
 		Assert.False(sound.IsMuted(SoundManager.PoolType.UI));
 		Assert.Equal(1, PinballMachine.instance.GetComponent<AudioSource>().volume);
+	}
+
+	// Pooled sounds: a stop, pause, volume or pitch reaches the copies that are taken and playing, and a
+	// sound returned early is not returned again by its timed return.
+	[Fact]
+	public void PooledSoundsAreReturnedOnceAndTakenCopiesFollowStopPauseVolumeAndPitch()
+	{
+		Menu();
+		SoundManager sound = SoundManager.instance;
+		SoundPool ui = sound.pools[0];
+		var tap = new List<SoundType> { SoundType.Tap };
+		Sound[] taps = ui.GetComponentsInChildren<Sound>().Where(s => s.soundType == SoundType.Tap).ToArray();
+
+		Do("send ViewMenu ExpandMenu", "send SoundManager EnableSFX false", "send SoundManager EnableSFX true", "wait 1.5");
+		Assert.Equal(ui.pool.Distinct().Count(), ui.pool.Count);
+
+		foreach (Sound _ in taps) sound.Play(SoundManager.PoolType.UI, SoundType.Tap);
+		sound.ChangeVolume(SoundManager.PoolType.UI, SoundType.Tap, 0.3f);
+		sound.ChangePitch(0.5f, SoundManager.PoolType.UI);
+		Assert.All(taps, t => Assert.Equal((0.3f, 0.5f), (t.sound.volume, t.sound.pitch)));
+		sound.PauseSound(tap, SoundManager.PoolType.UI);
+		Assert.False(sound.isInstancePlaying(SoundType.Tap));
+		sound.UnPauseSounds();
+		Assert.All(taps, t => Assert.True(t.sound.isPlaying));
+		sound.Stop(SoundManager.PoolType.UI, SoundType.Tap);
+		Assert.False(sound.isInstancePlaying(SoundType.Tap));
+		Do("wait 2.5");
+		Assert.Equal(ui.pool.Distinct().Count(), ui.pool.Count);
+		Assert.Equal(taps.Length, ui.pool.Count(s => s.soundType == SoundType.Tap));
 	}
 
 	// Job 18: ultra mode.

@@ -33,6 +33,7 @@ public class ShopTests
 		Assert.Equal(1, Amount(Item.ContinueOption));
 		Assert.Equal(1000000 - 1000, Dollas);
 		Assert.False(ViewMenu.instance.shop.isVisible);
+		Assert.True(ViewMenu.instance.m_wheelOfMisfortuneButton.GetBool("Show"));
 
 		ViewShop view = Object.FindObjectOfType<ViewShop>();
 		view.dollas = 3000;
@@ -41,6 +42,7 @@ public class ShopTests
 		Assert.Equal("2500", view.priceLabel.text);
 		Do("send ViewShop Buy", "send ViewShop BuySlowMo", "send ViewShop Buy", "send ViewShop ClosePopup", "send ViewShop InfoTwo");
 		Assert.Equal(500, view.dollas);
+		Assert.Equal("500", view.dollaLabel.text);
 		Assert.True(view.infoTwoRoot.activeSelf && view.overlay.activeSelf);
 		Do("send ViewShop CloseInfoTwo");
 		Assert.False(view.infoTwoRoot.activeSelf || view.overlay.activeSelf);
@@ -59,6 +61,9 @@ public class ShopTests
 		Assert.Equal(2f, pinball.head.transform.localScale.x);
 
 		Do("send ViewMenu StartGameImmediately");
+		float maxedAt = -1;
+		PainTracker.instance.onPainMax += () => maxedAt = PainTracker.instance.targetPainAmount;
+		PainTracker.instance.painOnHappyEnding = 0;
 		GameManager game = GameManager.instance;
 		TiplerController tipler = game.tiplerController;
 		Assert.Equal(2, tipler.maxInAirJumps);
@@ -68,6 +73,10 @@ public class ShopTests
 		Do("hold Duck 1");
 		Assert.True(game.leanBackModifier > 1.2f);
 		Assert.True(PainTracker.instance.painAmount > 0.5f);
+		// With no happy ending's pain added, the start item's fill reaches the top of the meter, not a
+		// rounding step short of it.
+		Do("wait 8");
+		Assert.Equal(PainTracker.instance.maxPain, maxedAt);
 	}
 
 	// Job 13: costumes.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -105,5 +106,35 @@ public class StatsTests
 		Do("wait 3.1");
 		Assert.False(popup.panel.activeSelf);
 		Assert.Equal(new[] { "gp.smasher", "gp.combo10" }, Social.progressReports.Select(r => r.Key));
+	}
+
+	// Rows naming a missing stat, or with targets that don't match their stats, are dropped and leave no
+	// handler behind; a target with a decimal point reads the same under a comma-decimal locale.
+	[Fact]
+	public void BadSocialRowsAreDroppedAndTargetsReadTheSameInAnyLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Begin();
+			SocialManager social = SocialManager.instance;
+			social.achievementsCSVFile = new TextAsset(social.achievementsCSVFile.text + "Half,gc.half,gp.half,Half,a,b,5,Lifetime.Coins,1.5\n"
+				+ "Lost,gc.lost,gp.lost,Lost,a,b,5,\"Lifetime.Coins,Lifetime.Nothing\",\"1,1\"\n"
+				+ "Short,gc.short,gp.short,Short,a,b,5,\"Lifetime.Coins,Lifetime.Distance\",1\n");
+			social.leaderboardsCSVFile = new TextAsset(social.leaderboardsCSVFile.text + "Nothing,gc.nothing,gp.nothing,Nothing,Lifetime.Nothing\n");
+			Do("wait 1");
+			Assert.Equal(new[] { "Distance", "Distance.Bloodmode", "Coins" }, social.leaderboards.Select(l => l.id));
+			Assert.Equal(1.5f, social.achievements.Single(a => a.id == "Half").targetValues[0]);
+			Assert.DoesNotContain(social.achievements, a => a.id == "Lost" || a.id == "Short");
+			StatsManager.UpdateStat("Coins", 1);
+			Assert.False(social.achievements.Single(a => a.id == "Half").isEarned);
+			StatsManager.UpdateStat("Coins", 1);
+			Assert.True(social.achievements.Single(a => a.id == "Half").isEarned);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }

@@ -92,9 +92,19 @@ public class WheelTests
 		Do("send ViewMenu PlayVideoAdForWheelToken", "wait 0.5");
 		Assert.Equal(1, SdkState.adsPlayed);
 		Assert.Equal(0f, StatsManager.ValueForStat("Session.WheelOfMisfortuneTokens"));
+		// On the wheel, a video closed early by any network gives the buttons back and no spin.
+		Do("send ViewMenu ToWheelOfMisfortune", "wait 0.5");
+		Animator wheelAnimator = Wheel.GetComponent<Animator>();
+		for (int i = 0; i < 6; i++)
+		{
+			Do("send ViewWheelOfMisfortune PlayVideoForFreeSpin", "wait 0.1");
+			Assert.False(wheelAnimator.GetBool("HideButtons"));
+		}
+		Assert.Equal(0f, StatsManager.ValueForStat("Session.WheelOfMisfortuneTokens"));
+		Do("send ViewWheelOfMisfortune OnAskFreeSpinComplete NAH", "wait 1");
 		AppLovin.closeEarly = Chartboost.closeEarly = Vungle.closeEarly = false;
 		Do("send ViewMenu PlayVideoAdForWheelToken", "wait 0.5");
-		Assert.Equal(2, SdkState.adsPlayed);
+		Assert.Equal(8, SdkState.adsPlayed);
 		Assert.Equal(1f, StatsManager.ValueForStat("Session.WheelOfMisfortuneTokens"));
 		Assert.Equal(1f, StatsManager.ValueForStat("Lifetime.WheelOfMisfortuneTokens.Free"));
 		Assert.True(Wheel.gameObject.activeSelf);
@@ -129,5 +139,9 @@ public class WheelTests
 		Assert.DoesNotContain(Wheel.spinnyWheel.sections, s => s.item.type == MisfortuneItem.Type.Revive);
 		Assert.False(Wheel.items.First(i => i.type == MisfortuneItem.Type.Revive).Activate());
 		Assert.Equal(GameState.inGame, GameManager.instance.gameState);
+		// With the revive the only prize, none is left while alive: the sections are left empty.
+		foreach (MisfortuneItem item in Wheel.items) item.enabled = item.type == MisfortuneItem.Type.Revive;
+		Wheel.Show(null);
+		Assert.All(Wheel.spinnyWheel.sections, s => Assert.Null(s.item));
 	}
 }

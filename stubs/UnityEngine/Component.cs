@@ -63,5 +63,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, due = Time.now + time });
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
+        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
 }
