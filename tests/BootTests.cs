@@ -5,7 +5,7 @@ using static Fresh;
 
 public class BootTests
 {
-	// Job 1: boot to menu.
+	// Boot to menu.
 	[Fact]
 	public void BootLoadsTheSectionsThenShowsTheMenuWithMusicPinballAndSignIn()
 	{

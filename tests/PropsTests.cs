@@ -40,7 +40,7 @@ public class PropsTests
 
 	static bool Near<T>(float d) where T : Component => Next<T>() is T t && t.transform.position.x - X < d;
 
-	// Job 7: the combo.
+	// The combo.
 	[Fact]
 	public void NearMissesStartAndRaiseTheComboWhichPaysOnTimeoutNotOnDeath()
 	{
@@ -69,7 +69,7 @@ public class PropsTests
 		Assert.NotEqual(Quaternion.identity, blade.rotation);
 	}
 
-	// Job 6: traps and props.
+	// Traps and props.
 	[Fact]
 	public void BladesTakeAStandingHeadShotsFromThePoolKillAndDuckingDodgesBalls()
 	{
@@ -183,7 +183,7 @@ public class PropsTests
 		Assert.Null(Looks.pineapple.transform.parent);
 	}
 
-	// Job 8: the boost.
+	// The boost.
 	[Fact]
 	public void HappyEndingsFillTheMeterItsButtonRunsTheBoostAndTheSpeedComesBack()
 	{

@@ -14,7 +14,7 @@ public class RunTests
 		return TiplerController.instance;
 	}
 
-	// Job 2: the pinball toy starts a run.
+	// The pinball toy starts a run.
 	[Fact]
 	public void PullingThePlungerPunchesTheToyAndStartsARun()
 	{
@@ -50,7 +50,7 @@ public class RunTests
 		}
 	}
 
-	// Job 3: a run.
+	// A run.
 	[Fact]
 	public void ARunSpeedsUpLaysSectionsAndShiftsTheWorldBack()
 	{
@@ -87,7 +87,7 @@ public class RunTests
 		Assert.True(pieces.Min() <= view.min.x && pieces.Max() + bg.pieceWidth >= view.max.x);
 	}
 
-	// Job 4: jump and duck.
+	// Jump and duck.
 	[Fact]
 	public void JumpAndDuckByButtonsAndTouchZonesSwappedWhenInverted()
 	{
@@ -111,7 +111,7 @@ public class RunTests
 		Assert.Equal(1, PlayerPrefs.GetInt("invertedControls", 0));
 	}
 
-	// Job 5: collect money.
+	// Collect money.
 	[Fact]
 	public void CoinsPayDoubledByDoubleMoneyQuestionMarksStartTheirCutsceneAndTheMagnetPulls()
 	{
@@ -142,7 +142,7 @@ public class RunTests
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<MiniCutscene>(), c => c.started);
 	}
 
-	// Job 9: death to game over.
+	// Death to game over.
 	[Fact]
 	public void AKillGoesThroughTheKillCamToGameOverAndBanksTheMoney()
 	{

@@ -16,7 +16,7 @@ public class ScreensTests
 	static GameManager Game => GameManager.instance;
 	static TiplerController Player => TiplerController.instance;
 
-	// Job 10: pause and resume.
+	// Pause and resume.
 	[Fact]
 	public void PauseFreezesTheRunAndResumeRestoresIt()
 	{
@@ -46,7 +46,7 @@ public class ScreensTests
 		}
 	}
 
-	// Job 17: sound and music.
+	// Sound and music.
 	[Fact]
 	public void SoundSettingsAreKeptAndMusicFollowsTheScreens()
 	{
@@ -116,7 +116,7 @@ public class ScreensTests
 		Assert.Equal(taps.Length, ui.pool.Count(s => s.soundType == SoundType.Tap));
 	}
 
-	// Job 18: ultra mode.
+	// Ultra mode.
 	[Fact]
 	public void UltraModeIsSavedAndMakesRunsHarder()
 	{
@@ -153,7 +153,7 @@ public class ScreensTests
 		Assert.Equal(score, UserManager.instance.Highscore);
 	}
 
-	// The revive offer after a death (job 9): taken, declined, and what it needs.
+	// The revive offer after a death: taken, declined, and what it needs.
 	[Fact]
 	public void DeathOffersReviveThenGameOver()
 	{

@@ -21,7 +21,7 @@ public class ShopTests
 
 	static int Dollas => UserManager.instance.Dollas;
 
-	// Job 12: the item shop.
+	// The item shop.
 	[Fact]
 	public void ShopsSellItemsForDollasOnly()
 	{
@@ -79,7 +79,7 @@ public class ShopTests
 		Assert.Equal(PainTracker.instance.maxPain, maxedAt);
 	}
 
-	// Job 13: costumes.
+	// Costumes.
 	[Fact]
 	public void CostumesAreBoughtWornSavedAndPickedAtRandomAmongUnlocked()
 	{
@@ -108,7 +108,7 @@ public class ShopTests
 		Assert.Equal(new[] { costumes.costumes[0].costumeSprites[0], costumes.costumes[1].costumeSprites[0] }.ToHashSet(), worn);
 	}
 
-	// Job 14: coin packs and restore.
+	// Coin packs and restore.
 	[Fact]
 	public void CoinPacksAreRefusedUnpaidAndAddTheirDollasAfterThePopupOncePaid()
 	{
@@ -143,7 +143,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 15: ads.
+	// Ads.
 	[Fact]
 	public void InterstitialComesOnlyAfterThePlayTimeAndSessions()
 	{

@@ -23,7 +23,7 @@ public class StatsTests
 		Do("wait 1");
 	}
 
-	// Job 16: stats and leaderboards.
+	// Stats and leaderboards.
 	[Fact]
 	public void RunStatsAddUpLifetimeIsKeptAndLeaderboardsAreReportedOnlyWhenTheyRose()
 	{

@@ -9,7 +9,7 @@ public class VisualsTests
 {
 	static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
-	// Job 19: the tutorial.
+	// The tutorial.
 	[Fact]
 	public void TutorialRunsForAFreshPlayerAndEndsWhenPassed()
 	{
@@ -43,7 +43,7 @@ public class VisualsTests
 		Assert.DoesNotContain(LevelGenerator.instance.sections, s => s.attributes.Contains(SectionAttribute.tutorial));
 	}
 
-	// Job 20: background colours.
+	// Background colours.
 	[Fact]
 	public void SkyFollowsTheDayAndTheUltraOverlay()
 	{
@@ -133,7 +133,7 @@ public class VisualsTests
 		Assert.False(tap.root.activeSelf);
 	}
 
-	// Job 21: the editor tools in the start's scene, run by the editor's message.
+	// The editor tools in the start's scene, run by the editor's message.
 	[Fact]
 	public void EditorToolsDistributeCopies()
 	{

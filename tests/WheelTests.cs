@@ -56,7 +56,7 @@ public class WheelTests
 		return won;
 	}
 
-	// Job 11: the prize wheel.
+	// The prize wheel.
 	[Fact]
 	public void TokenFromARunSpinsTheWheelAfterDeathForAPrize()
 	{
