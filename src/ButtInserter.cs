@@ -144,8 +144,7 @@ public class ButtInserter : MonoBehaviour, ILevelProp, IObstacle {
 		pineappleInstance.SetActive (true);
 		TiplerController tipler = GameManager.instance.tiplerController;
 		pineappleInstance.transform.position = tipler.transform.position;
-		Vector3 velocity = Vector3.zero;
-		pineappleInstance.GetComponent<Rigidbody2D> ().velocity = velocity;	
+		pineappleInstance.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;	
 
 		yield return new WaitForSeconds (3);
 

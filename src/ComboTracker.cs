@@ -211,7 +211,7 @@ public class ComboTracker : MonoBehaviour
 			// Each further near miss restarts the timeout window as well as raising the
 			// multiplier.
 			this.timer = 0f;
-			StatsManager.UpdateStat("MaxCombo", (float)(++this.multiplier));
+			StatsManager.UpdateStat("MaxCombo", ++this.multiplier);
 			this.onMultiplierChanged(this.multiplier);
 			this.maxMultiplier = Mathf.Max(this.maxMultiplier, this.multiplier);
 		}

@@ -57,7 +57,7 @@ public class ComboUI : MonoBehaviour
 		{
 			return x.GetComponent<T>();
 		}
-		return (T)((object)null);
+		return null;
 	}
 
 	/// <summary>
@@ -139,7 +139,7 @@ public class ComboUI : MonoBehaviour
 		// Used without a null check, unlike the other labels.
 		this.completeScoreLabel.text = finalScore.ToString();
 		// The celebration sound is kept for large non-failed payouts, at least monsterComboScore.
-		if (reason != ComboTracker.ComboEndReason.Killed && (float)finalScore >= this.monsterComboScore)
+		if (reason != ComboTracker.ComboEndReason.Killed && finalScore >= this.monsterComboScore)
 		{
 			SoundManager.PlayRandomSFX(this.comboCompleteSounds, SFX.InGame);
 		}

@@ -33,7 +33,7 @@ public class DistributeOnPath : MonoBehaviour
     int count = Mathf.RoundToInt(pathLength / gap);
 
     for (int i=0; i < count; ++i) {
-      GameObject copy = Instantiate(prefab) as GameObject;
+      GameObject copy = Instantiate(prefab);
       copy.transform.parent = nodesRoot.transform;
       copy.name = i.ToString();
 
@@ -41,7 +41,7 @@ public class DistributeOnPath : MonoBehaviour
 
       // The distance is turned into a 0..1 fraction of the path, which PointOnPath expects.
       Vector3 positionOnPath = iTween.PointOnPath(path.ToArray() , position.Remap(0 , pathLength , 0 , 1));
-      copy.transform.position = new Vector3(positionOnPath.x, positionOnPath.y, positionOnPath.z);
+      copy.transform.position = positionOnPath;
 
     }
   }

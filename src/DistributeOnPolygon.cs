@@ -75,7 +75,7 @@ public class DistributeOnPolygon : MonoBehaviour
     do {
       do {
         if (ContainsPoint(polygonNodes, pos)) {
-          GameObject copy = Instantiate(prefab) as GameObject;
+          GameObject copy = Instantiate(prefab);
           copy.transform.parent = nodesRoot.transform;
           copy.name = i.ToString();
           i += 1;

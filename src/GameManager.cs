@@ -861,7 +861,7 @@ public class GameManager : MonoBehaviour
 			// misfortuneTokenDistance in this frame; with 500, moving from 499.8 to 500.3 triggers
 			// one roll. Both sides are truncated to int first, so the roll needs at least a
 			// one-unit crossing.
-			bool spawnMF = ((int)((int)oldTotalDistance / misfortuneTokenDistance) != (int)((int)_totalDistance / misfortuneTokenDistance));
+			bool spawnMF = ((int)oldTotalDistance / misfortuneTokenDistance != (int)_totalDistance / misfortuneTokenDistance);
 			if (spawnMF)
 			{
 				// The single token is reused, so a new spawn is allowed only while it is inactive

@@ -158,15 +158,13 @@ public class InAppPurchaseManager : MonoBehaviour
     public string GetLocalizedDescriptionForItem(string id)
     {
         var asset = assets.GetAssetFromItemId(id);      
-        string description = asset.description;         
-        return description;
+        return asset.description;
     }
     
     public int GetCurrencyAmountForItem(string id)
     {
         var asset = assets.GetAssetFromItemId(id);
-        int currencyAmount = asset.currencyAmount;
-        return currencyAmount;
+        return asset.currencyAmount;
     }
     
     public int GetItemBalance(string id)

@@ -106,7 +106,7 @@ public class LevelSection : MonoBehaviour
 
         for(int i = 0; i < particles.Length; i ++)
         {
-            ParticleSystem ps = particles[i] as ParticleSystem;
+            ParticleSystem ps = particles[i];
 			if (ps != null && ps.gameObject.name == "PipeEnd" || ps.gameObject.name == "OutletWater")
             {
 				ps.enableEmission = true;

@@ -30,7 +30,7 @@ public class ObjectPool<T> : iObjectPool where T : MonoBehaviour {
   /// The prefab must carry a T component or the pool stores null.
   /// </summary>
   T CreateNew() {
-    GameObject go = GameObject.Instantiate(m_prefab) as GameObject;
+    GameObject go = GameObject.Instantiate(m_prefab);
     T newObject = go.GetComponent<T>();
     m_pooledObjects.Add(newObject);
 
@@ -56,7 +56,6 @@ public class ObjectPool<T> : iObjectPool where T : MonoBehaviour {
     }
 
     // Return new object if pool is empty
-    T newObject = CreateNew();
-    return newObject;
+    return CreateNew();
   }
 }

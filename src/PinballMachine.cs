@@ -122,7 +122,7 @@ public class PinballMachine : MonoBehaviour {
 
       // The world-space bounds width (not localScale) is compared with minPoleScale, so the
       // threshold depends on sprite size and parent scale.
-      SpriteRenderer spriteRenderer = pole.GetComponent<SpriteRenderer>() as SpriteRenderer;
+      SpriteRenderer spriteRenderer = pole.GetComponent<SpriteRenderer>();
 
       float poleWidth = spriteRenderer.bounds.size.x;
       if (poleWidth > minPoleScale) {
@@ -172,7 +172,7 @@ public class PinballMachine : MonoBehaviour {
     localScale.x = scale;
     pole.localScale = localScale;
 
-    SpriteRenderer spriteRenderer = pole.GetComponent<SpriteRenderer>() as SpriteRenderer;
+    SpriteRenderer spriteRenderer = pole.GetComponent<SpriteRenderer>();
     Vector3 gloveTiedownPos = boxingGlove.position;
     gloveTiedownPos.x = spriteRenderer.bounds.max.x;
     boxingGlove.position = gloveTiedownPos;

@@ -22,7 +22,7 @@ public class RubberDuck : MonoBehaviour {
     {
         head.gameObject.SetActive(false);
         // The body is shown only when the duck is in use.
-        body.gameObject.SetActive(true && inUse);
+        body.gameObject.SetActive(inUse);
         this.inUse = inUse;
     }
 

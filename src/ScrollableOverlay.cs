@@ -15,7 +15,7 @@ public class ScrollableOverlay : MonoBehaviour {
 	void Awake () {
         for (int i = 0; i < 4; i++)
         {
-            SpriteRenderer sprite = (SpriteRenderer)Instantiate(sourceSprite);
+            SpriteRenderer sprite = Instantiate(sourceSprite);
             sprite.transform.parent = transform;
             // Tiles are one sprite width apart starting one width left: with width 2w, x = -2w, 0,
             // 2w, 4w.

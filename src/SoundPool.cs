@@ -34,7 +34,7 @@ public class SoundPool : MonoBehaviour {
                 }
                 else
                 {
-                    Sound copy = (Sound)Instantiate(soundLibrary[j]);
+                    Sound copy = Instantiate(soundLibrary[j]);
                     copy.transform.parent = transform;
                     pool.Add(copy);
                 }

@@ -61,9 +61,9 @@ public class StopTiplerFallingThroughThingsLikeAJerk : MonoBehaviour
 		
 		// Steps back one frame along velocity, then casts forward by radius plus one step; a hit
 		// means ground lies in the path.
-		Vector2 lastPosition = rigidbody.position - (velocity * Time.deltaTime * 1);
+		Vector2 lastPosition = rigidbody.position - (velocity * Time.deltaTime);
 		
-		float rayLength = collider.radius + (speed * Time.deltaTime * 1);
+		float rayLength = collider.radius + (speed * Time.deltaTime);
 		bool didHit = false;
 		
 		RaycastHit2D hit = Physics2D.Raycast(lastPosition, velocity.normalized, rayLength, mask);
