@@ -59,19 +59,19 @@ public class ViewShop : View
 	public void BuyBoost()
 	{
 		currentProduct = Products.boost;
-		OpenPopup(2500);
+		OpenPopup((int)Products.boost);
 	}
 
 	public void BuySlowMo()
 	{
 		currentProduct = Products.slowMo;
-		OpenPopup(3500);
+		OpenPopup((int)Products.slowMo);
 	}
 
 	public void BuySuperTipler()
 	{
 		currentProduct = Products.superTipler;
-		OpenPopup(5000);
+		OpenPopup((int)Products.superTipler);
 	}
 
 	/// <summary>
