@@ -173,12 +173,12 @@ public class BackgroundColorManager : MonoBehaviour
 		//update scripts
 		for (int i = 0; i < allSkyColours.Count; i++)
 		{
-			var s = allSkyColours[i];
+			var skyColors = allSkyColours[i];
 
-			s.overlayColor = overlayColor;
-			s.skyColor = skyColor;
-			s.starsAlpha = starsAlpha;
-			s.cloudsAlpha = cloudsAlpha;
+			skyColors.overlayColor = overlayColor;
+			skyColors.skyColor = skyColor;
+			skyColors.starsAlpha = starsAlpha;
+			skyColors.cloudsAlpha = cloudsAlpha;
 		}
 
 		//update sky shader

@@ -159,28 +159,28 @@ public class ComboTracker : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int payout = 0;
 		if (reason != ComboTracker.ComboEndReason.Killed)
 		{
 			if (reason != ComboTracker.ComboEndReason.ButtBank)
 			{
 				if (reason == ComboTracker.ComboEndReason.TimeOut)
 				{
-					num = this.score;
+					payout = this.score;
 				}
 			}
 			else
 			{
-				num = this.score + this.buttBankBonus;
+				payout = this.score + this.buttBankBonus;
 			}
 		}
 		else
 		{
-			num = 0;
+			payout = 0;
 		}
-		num *= this.multiplier;
-		this.onComboEnd(reason, num);
-		GameManager.instance.AddDollas(num);
+		payout *= this.multiplier;
+		this.onComboEnd(reason, payout);
+		GameManager.instance.AddDollas(payout);
 		this.comboInProgress = false;
 	}
 

@@ -52,10 +52,10 @@ public class ComboUI : MonoBehaviour
 	/// </summary>
 	public T FindWidget<T>(string name) where T : Component
 	{
-		GameObject x = GameObject.Find(name);
-		if (x != null)
+		GameObject widgetObject = GameObject.Find(name);
+		if (widgetObject != null)
 		{
-			return x.GetComponent<T>();
+			return widgetObject.GetComponent<T>();
 		}
 		return null;
 	}
@@ -180,18 +180,18 @@ public class ComboUI : MonoBehaviour
 		{
 			// The bar drains as the timeout nears: progress 0.25 shows 0.75.
 			this.comboTimerBar.value = 1f - progress;
-			UI2DSprite component = this.comboTimerBar.foregroundWidget.GetComponent<UI2DSprite>();
-			if (component != null)
+			UI2DSprite timerSprite = this.comboTimerBar.foregroundWidget.GetComponent<UI2DSprite>();
+			if (timerSprite != null)
 			{
 				// Two-stage gradient: start to mid over the first half, mid to end over the
 				// second. Progress 0.75 is halfway between mid and end.
 				if (progress < 0.5f)
 				{
-					component.color = Color.Lerp(this.timerStartColor, this.timerMidColor, progress * 2f);
+					timerSprite.color = Color.Lerp(this.timerStartColor, this.timerMidColor, progress * 2f);
 				}
 				else
 				{
-					component.color = Color.Lerp(this.timerMidColor, this.timerEndColor, (progress - 0.5f) * 2f);
+					timerSprite.color = Color.Lerp(this.timerMidColor, this.timerEndColor, (progress - 0.5f) * 2f);
 				}
 			}
 		}

@@ -128,26 +128,26 @@ public class InAppPurchaseManager : MonoBehaviour
 
     public string GetLocalizedPriceForItem(string id)
     {
-        string localizedNoStock = "OUT OF STOCK";
+        string localizedPrice = "OUT OF STOCK";
 
-        var assetItemId = assets.GetPurchaseIdFromItemId(id);
+        var purchaseId = assets.GetPurchaseIdFromItemId(id);
 
-        PurchasableVirtualItem pvi = StoreInfo.GetPurchasableItemWithProductId(assetItemId);
+        PurchasableVirtualItem pvi = StoreInfo.GetPurchasableItemWithProductId(purchaseId);
         
         if (pvi != null)
         {
             MarketItem mi = (pvi.PurchaseType as PurchaseWithMarket).MarketItem;
 
-            localizedNoStock = mi.MarketPriceAndCurrency;
+            localizedPrice = mi.MarketPriceAndCurrency;
 
             // Fall back to the plain price when no localized price is available
-            if (localizedNoStock == null || localizedNoStock.Length == 0)
+            if (localizedPrice == null || localizedPrice.Length == 0)
             {
-                localizedNoStock = mi.Price.ToString("0.00");
+                localizedPrice = mi.Price.ToString("0.00");
             }
         }
         
-        return localizedNoStock;
+        return localizedPrice;
     }
 
     public InAppPurchaseAssets.Asset GetAssetForItemId(string id)

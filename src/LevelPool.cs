@@ -134,7 +134,7 @@ public class LevelPool: MonoBehaviour
             }
         }
 
-		System.DateTime t = System.DateTime.Now;
+		System.DateTime startTime = System.DateTime.Now;
         
         int easySections = 0;
         int mediumSections = 0;
@@ -215,7 +215,7 @@ public class LevelPool: MonoBehaviour
             section.Deactivate();
         }
 
-        DebugOnly.Log("Pool generated in: " + (System.DateTime.Now - t).TotalSeconds.ToString() + " s");
+        DebugOnly.Log("Pool generated in: " + (System.DateTime.Now - startTime).TotalSeconds.ToString() + " s");
         DebugOnly.Log("Easy Sections: " + easySections.ToString() +" Medium Sections: " + mediumSections.ToString() + " Hard Sections: " + hardSections.ToString());
     }
 

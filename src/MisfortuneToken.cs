@@ -60,8 +60,8 @@ public class MisfortuneToken : Collectable
 		// After collection the vertical bob stops and only horizontal drift continues.
 		if (!this.isCollected)
 		{
-			float num = Mathf.Sin(this.timeActive * this.heightFrequency);
-			position.y = this.resetPosition.y + num * this.heightAmplitude;
+			float wave = Mathf.Sin(this.timeActive * this.heightFrequency);
+			position.y = this.resetPosition.y + wave * this.heightAmplitude;
 		}
 		base.transform.position = position;
 	}
@@ -75,9 +75,9 @@ public class MisfortuneToken : Collectable
 		base.Collect(tipler);
 		this.trailRenderer.enabled = false;
 		this.label.enabled = true;
-		int num = (int)StatsManager.ValueForStat("Session.WheelOfMisfortuneTokens");
+		int tokenCount = (int)StatsManager.ValueForStat("Session.WheelOfMisfortuneTokens");
 		// Plural only when more than one spin: 1 shows "1\nSPIN", 3 shows "3\nSPINS".
-		this.label.text = num + "\nSPIN" + ((num <= 1) ? string.Empty : "S");
+		this.label.text = tokenCount + "\nSPIN" + ((tokenCount <= 1) ? string.Empty : "S");
 		SoundManager.PlaySFX(this.collectionSound, SFX.InGame, 1f);
 	}
 

@@ -13,10 +13,10 @@ public class ObjectPool<T> : iObjectPool where T : MonoBehaviour {
 
   private Transform m_poolTransform;
 
-  public void CreatePool(GameObject gameObject, int prewarmAmount, GameObject poolParent) {
+  public void CreatePool(GameObject prefab, int prewarmAmount, GameObject poolParent) {
     m_pooledObjects = new List<T>();
 
-    m_prefab = gameObject;
+    m_prefab = prefab;
 
     m_poolTransform = poolParent.transform;
 

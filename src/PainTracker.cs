@@ -69,20 +69,20 @@ public class PainTracker : MonoBehaviour
 		}
 		// The previous value is kept so onPainMax fires only on the frame the meter crosses
 		// maxPain, not on every frame at full.
-		float painAmount = this.painAmount;
+		float previousPainAmount = this.painAmount;
 		if (this.painAmount != this.targetPainAmount)
 		{
 			// Ease is frame-rate dependent: with the factor 6, a 1/60 s frame moves only a small
 			// step of the remaining gap.
-			float painAmount2 = Mathf.SmoothStep(this.painAmount, this.targetPainAmount, Time.deltaTime * 6f);
+			float easedPainAmount = Mathf.SmoothStep(this.painAmount, this.targetPainAmount, Time.deltaTime * 6f);
 			// Rounding stalls the ease just short of the target, so it snaps there once it stops moving.
-			if (painAmount2 == this.painAmount)
+			if (easedPainAmount == this.painAmount)
 			{
-				painAmount2 = this.targetPainAmount;
+				easedPainAmount = this.targetPainAmount;
 			}
-			this.setPainAmount(painAmount2);
+			this.setPainAmount(easedPainAmount);
 		}
-		if (painAmount < this.maxPain && this.painAmount >= this.maxPain && this.onPainMax != null)
+		if (previousPainAmount < this.maxPain && this.painAmount >= this.maxPain && this.onPainMax != null)
 		{
 			this.onPainMax();
 		}

@@ -236,17 +236,17 @@ public class SocialManager : MonoBehaviour
 
 		// Read CSV
 		List <Dictionary <string,object>> data = ParseCSV.parse(leaderboardsCSVFile.text);
-		foreach(Dictionary<string,object> leadboardData in data)
+		foreach(Dictionary<string,object> leaderboardData in data)
 		{
 			LeaderboardProxy leaderboard = new LeaderboardProxy();
-			leaderboard.id = (string)leadboardData["id"];
+			leaderboard.id = (string)leaderboardData["id"];
 			// The Game Center id is overwritten by the next line, so only the Google Play id is
 			// kept.
-			leaderboard.id_Platform = (string)leadboardData["id_iOSGameCenter"];
-			leaderboard.id_Platform = (string)leadboardData["id_GooglePlayServices"];
-			leaderboard.title = (string)leadboardData["title"];
+			leaderboard.id_Platform = (string)leaderboardData["id_iOSGameCenter"];
+			leaderboard.id_Platform = (string)leaderboardData["id_GooglePlayServices"];
+			leaderboard.title = (string)leaderboardData["title"];
 
-			string statId = (string)leadboardData["statId"];
+			string statId = (string)leaderboardData["statId"];
 			// A missing stat id drops the leaderboard, as LoadAchievements drops an achievement.
 			Stat stat = StatsManager.instance.GetStatById(statId);
 			if (stat == null)

@@ -25,7 +25,7 @@ public class Sound : MonoBehaviour {
   /// <summary>
   /// Sets the pitch on this source.
   /// </summary>
-  public void ChancePitch(float pitch) {
+  public void ChangePitch(float pitch) {
     sound.GetComponent<AudioSource>().pitch = pitch;
   }
 }

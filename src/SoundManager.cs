@@ -368,13 +368,13 @@ public class SoundManager : MonoBehaviour {
         pools[(int)_pool].ReturnSound(sound);
     }
 
-    public bool isInstancePlaying(SoundType _sound, PoolType? _pool = null)
+    public bool isInstancePlaying(SoundType _soundType, PoolType? _pool = null)
     {
         bool isPlaying = false;
 
         if (_pool != null)
         {
-            isPlaying = pools[(int)_pool].isInstancePlaying(_sound);
+            isPlaying = pools[(int)_pool].isInstancePlaying(_soundType);
         }
         else
         {
@@ -382,7 +382,7 @@ public class SoundManager : MonoBehaviour {
             {
                 foreach(SoundPool pool in pools)
                 {
-                    if(pool.isInstancePlaying(_sound))
+                    if(pool.isInstancePlaying(_soundType))
                         isPlaying = true;
                 }
             }
@@ -409,14 +409,14 @@ public class SoundManager : MonoBehaviour {
     /// <summary>
     /// Replaces the previous paused list, so an earlier pause is lost unless unpaused first.
     /// </summary>
-    public void PauseSound(List<SoundType> _sound, PoolType _poolType)
+    public void PauseSound(List<SoundType> _soundTypes, PoolType _poolType)
     {
         pausedSounds = new List<Sound>();
 
         List<Sound> soundToBePaused = new List<Sound>();
         // The pool's instances and library lists overlap, so one sound may appear twice; a second
         // Pause on an already-paused sound finds it not playing.
-        if (pools[(int)_poolType].GetSounds(_sound, out soundToBePaused))
+        if (pools[(int)_poolType].GetSounds(_soundTypes, out soundToBePaused))
         {
             foreach (Sound sound in soundToBePaused)
             {

@@ -129,12 +129,12 @@ public class SoundPool : MonoBehaviour {
     {
         foreach (Sound s in GetComponentsInChildren<Sound>())
         {
-            s.ChancePitch(pitch);
+            s.ChangePitch(pitch);
         }
 
         foreach (Sound s in soundLibrary)
         {
-            s.ChancePitch(pitch);
+            s.ChangePitch(pitch);
         }
     }
     
@@ -161,26 +161,26 @@ public class SoundPool : MonoBehaviour {
         }
     }
 
-    public bool isInstancePlaying(SoundType _sound)
+    public bool isInstancePlaying(SoundType _type)
     {
         Sound[] sounds = GetComponentsInChildren<Sound>();
         foreach(Sound s in sounds)
         {
-            if (s.soundType == _sound && s.GetComponent<AudioSource>().isPlaying)
+            if (s.soundType == _type && s.GetComponent<AudioSource>().isPlaying)
                 return true;
         }
 
         return false;
     }
 
-    public void Stop(SoundType _sound)
+    public void Stop(SoundType _type)
     {
         List<Sound> stopped = new List<Sound>();
 
         // Every playing instance is stopped, taken ones included, and returned once.
         foreach (Sound s in GetComponentsInChildren<Sound>())
         {
-            if(s.soundType == _sound && s.GetComponent<AudioSource>().isPlaying)
+            if(s.soundType == _type && s.GetComponent<AudioSource>().isPlaying)
             {
                 s.GetComponent<AudioSource>().Stop();
                 stopped.Add(s);

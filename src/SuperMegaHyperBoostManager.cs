@@ -49,39 +49,39 @@ public class SuperMegaHyperBoostManager : MonoBehaviour
 		{
 			// Intro fades the black overlay in over half a second; the state waits here until
 			// something moves it to Main.
-			float num = 0.5f;
+			float introDuration = 0.5f;
 			if (!UltraxModeManager.IsUltraxModeEnabled())
 			{
 				Color color = Color.black;
-				color.a = Mathf.Clamp01(this.stateTime / num);
+				color.a = Mathf.Clamp01(this.stateTime / introDuration);
 				BackgroundColorManager.SetLevelColour(BackgroundColorManager.Level.SuperMegaHyperBoost_Intro, color);
 			}
 		}
 		else if (this.state == SuperMegaHyperBoostManager.State.Main)
 		{
-			float num2 = 0.25f;
+			float rampDuration = 0.25f;
 			// Main ramps time factor from 1 up to timeFactor over 0.25 s; at 0.125 s with 4 that
 			// is 2.5.
-			float num3 = Mathf.Clamp01(this.stateTime / num2);
-			Color colour = this.background.colour;
-			colour.a = Mathf.Clamp01(this.stateTime / num2);
-			BackgroundColorManager.SetLevelColour(BackgroundColorManager.Level.SuperMegaHyperBoost_Main, colour);
-			GameManager.instance.timeFactor = Mathf.Lerp(1f, this.timeFactor, num3);
-			CameraFollow.instance.smhbProgress = num3;
+			float rampProgress = Mathf.Clamp01(this.stateTime / rampDuration);
+			Color mainColour = this.background.colour;
+			mainColour.a = Mathf.Clamp01(this.stateTime / rampDuration);
+			BackgroundColorManager.SetLevelColour(BackgroundColorManager.Level.SuperMegaHyperBoost_Main, mainColour);
+			GameManager.instance.timeFactor = Mathf.Lerp(1f, this.timeFactor, rampProgress);
+			CameraFollow.instance.smhbProgress = rampProgress;
 		}
 		else if (this.state == SuperMegaHyperBoostManager.State.Outro)
 		{
-			float num4 = 0.5f;
-			float num5 = Mathf.Clamp01(this.stateTime / num4);
-			Color colour2 = this.background.colour;
-			colour2.a = 1f - num5;
+			float outroDuration = 0.5f;
+			float outroProgress = Mathf.Clamp01(this.stateTime / outroDuration);
+			Color outroColour = this.background.colour;
+			outroColour.a = 1f - outroProgress;
 			// Outro fades the Main colour and time factor back over half a second and then returns
 			// to Idle through Finish.
 			BackgroundColorManager.SetLevelColour(BackgroundColorManager.Level.SuperMegaHyperBoost_Intro, new Color(0f, 0f, 0f, 0f));
-			BackgroundColorManager.SetLevelColour(BackgroundColorManager.Level.SuperMegaHyperBoost_Main, colour2);
-			GameManager.instance.timeFactor = Mathf.Lerp(this.timeFactor, 1f, num5);
-			CameraFollow.instance.smhbProgress = 1f - num5;
-			if (this.stateTime >= num4)
+			BackgroundColorManager.SetLevelColour(BackgroundColorManager.Level.SuperMegaHyperBoost_Main, outroColour);
+			GameManager.instance.timeFactor = Mathf.Lerp(this.timeFactor, 1f, outroProgress);
+			CameraFollow.instance.smhbProgress = 1f - outroProgress;
+			if (this.stateTime >= outroDuration)
 			{
 				this.Finish();
 			}
@@ -114,10 +114,10 @@ public class SuperMegaHyperBoostManager : MonoBehaviour
 		{
 			return;
 		}
-		TiplerController instance = TiplerController.instance;
+		TiplerController tipler = TiplerController.instance;
 		// No state change happens without a player, so Reset in Start leaves the state unchanged
 		// then.
-		if (instance == null)
+		if (tipler == null)
 		{
 			return;
 		}
@@ -142,11 +142,11 @@ public class SuperMegaHyperBoostManager : MonoBehaviour
 			{
 				this.background.enabled = true;
 			}
-			instance.Reset(false);
+			tipler.Reset(false);
 			// Speed is saved here and restored in Finish, so the boost does not change the run's
 			// speed afterwards.
 			this.lastSpeed = GameManager.instance._currentSpeed;
-			instance.Pause();
+			tipler.Pause();
 			if (GameManager.instance)
 			{
 				// Time factor 0 freezes the game while the intro plays.
@@ -189,8 +189,8 @@ public class SuperMegaHyperBoostManager : MonoBehaviour
 			{
 				GameManager.instance.timeFactor = this.timeFactor;
 			}
-			instance.Resume();
-			instance.transform.rotation = Quaternion.identity;
+			tipler.Resume();
+			tipler.transform.rotation = Quaternion.identity;
 			if (TiplerUI.instance)
 			{
 				TiplerUI.instance.HyperBoostActivate();
@@ -203,7 +203,7 @@ public class SuperMegaHyperBoostManager : MonoBehaviour
 				TiplerUI.instance.HyperBoostDeactivate();
 			}
 			// Requires a PainTracker on the same object as the player.
-			instance.GetComponent<PainTracker>().Reset();
+			tipler.GetComponent<PainTracker>().Reset();
 		}
 	}
 

@@ -41,8 +41,8 @@ public class TutorialManager : MonoBehaviour
 		// screen together; extra requests get null.
 		for (int i = 0; i < maxLabels; i++)
 		{
-			GameObject obj = NGUITools.AddChild(tutorialRoot.gameObject, labelPrefab);
-			TutorialLabel tutorialLabel = obj.GetComponent<TutorialLabel>();
+			GameObject labelObject = NGUITools.AddChild(tutorialRoot.gameObject, labelPrefab);
+			TutorialLabel tutorialLabel = labelObject.GetComponent<TutorialLabel>();
 			tutorialLabel.gameObject.SetActive(false);
 			labelPool.Add(tutorialLabel);
 		}

@@ -24,11 +24,11 @@ public class VungleAds : IAdNetwork {
 
 		// Callback gets whether the view was complete, then is cleared so it fires at most once
 		// per show.
-		Vungle.onAdFinishedEvent += (AdFinishedEventArgs onAdFinished) =>
+		Vungle.onAdFinishedEvent += (AdFinishedEventArgs args) =>
 		{
 			if(m_adCompleteCallBack != null)
 			{
-				m_adCompleteCallBack(onAdFinished.IsCompletedView);
+				m_adCompleteCallBack(args.IsCompletedView);
 			}
 			m_adCompleteCallBack = null;
 		};
