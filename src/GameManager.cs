@@ -874,10 +874,10 @@ public class GameManager : MonoBehaviour
 			}
 			if (spawnMF)
 			{
-				int freemiumDivisor = isFreemium ? misfortuneTokenChanceFreemium : misfortuneTokenChance;
+				int tokenChanceDivisor = isFreemium ? misfortuneTokenChanceFreemium : misfortuneTokenChance;
 				// One chance in the divisor: with the defaults, 1 in 5 for freemium and 1 in 3
 				// otherwise. A divisor of 0 or 1 makes every eligible crossing spawn.
-				spawnMF &= UnityEngine.Random.Range(0, freemiumDivisor) == 0;
+				spawnMF &= UnityEngine.Random.Range(0, tokenChanceDivisor) == 0;
 			}
 			if (spawnMF)
 			{
